@@ -117,7 +117,7 @@ public class CustomImage : MonoBehaviour
 
 
         r_snapShotImg.gameObject.SetActive(true);
-        var bResize = snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
+        var bResize = r_snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
         bResize.ResizeImage(false);
     }
 

@@ -94,7 +94,7 @@ public class DeadRelative : MonoBehaviour
         resize.ResizeImage(false);
 
         r_snapShotImg.gameObject.SetActive(true);
-        ResizeToFitScreenBehavior resizeSnap2 = snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
+        ResizeToFitScreenBehavior resizeSnap2 = r_snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
         resizeSnap2.ResizeImage(false);
     }
 

@@ -45,6 +45,7 @@ public class SelectPrankBehavior : MonoSingleton<SelectPrankBehavior>, INavigati
 
     void Awake()
     {
+        InitVar();
         InitPrankSettings();
         ValidateFunpointBalance();
     }
@@ -70,8 +71,7 @@ public class SelectPrankBehavior : MonoSingleton<SelectPrankBehavior>, INavigati
         if (StaticRepository.FunPoints > StaticRepository.lowerMarginFunPoints) return;
 
         string message = LocalisationService.GetText("SelectPrank_NegativeBalanceMsg");
-        // Dialog buttons are set up in InitVar, which Start calls after Awake, so on that path
-        // buttons can still be null here.
+        // Dialog buttons were set up by InitVar in Awake, before this check.
         NPBinding.UI.ShowAlertDialogWithMultipleButtons(LocalisationService.GetText("SelectPrank_NegativeBalanceTitle"), message, buttons, TopupFunpointBalance);        
     }
     public void TopupFunpointBalance(string _buttonPressed)
