@@ -108,5 +108,9 @@ public static class ES2
 
 namespace ES2Types
 {
-    // The plug-in's type handlers live here; the game only names the namespace.
+    /// <summary>The game only names this namespace (the plug-in keeps its per-type handlers in it); a
+    /// namespace with no types is not seen from another assembly, so this marker keeps it there.</summary>
+    internal static class NamespaceMarker
+    {
+    }
 }

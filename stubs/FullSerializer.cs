@@ -158,7 +158,7 @@ namespace FullSerializer
             if (converter != null)
             {
                 fsData data;
-                converter.TrySerialize(instance, out data, type).AssertSuccess();
+                Check(converter.TrySerialize(instance, out data, type));
                 return data;
             }
             if (instance is bool) return new fsData((bool)instance);
@@ -174,6 +174,12 @@ namespace FullSerializer
             if (instance is IEnumerable && (type.IsArray || instance is IList))
                 return new fsData(((IEnumerable)instance).Cast<object>().Select(Serialize).ToList());
             var dict = new Dictionary<string, fsData>();
+            if (instance is IDictionary)
+            {
+                // Keys are written as text and read back into the key type (numbers, enums, strings).
+                foreach (DictionaryEntry entry in (IDictionary)instance) dict[Convert.ToString(entry.Key, CultureInfo.InvariantCulture)] = Serialize(entry.Value);
+                return new fsData(dict);
+            }
             foreach (var field in Fields(type)) dict[field.Name] = Serialize(field.GetValue(instance));
             foreach (var prop in Properties(type)) dict[prop.Name] = Serialize(prop.GetValue(instance, null));
             return new fsData(dict);
@@ -187,7 +193,7 @@ namespace FullSerializer
             if (converter != null)
             {
                 object instance = existing ?? converter.CreateInstance(data, type);
-                converter.TryDeserialize(data, ref instance, type).AssertSuccess();
+                Check(converter.TryDeserialize(data, ref instance, type));
                 return instance;
             }
             if (type == typeof(object)) return Natural(data);
@@ -212,6 +218,13 @@ namespace FullSerializer
                 return list;
             }
             if (!data.IsDictionary) throw new FormatException(type.Name + " expects a JSON object, got " + data.Type);
+            if (typeof(IDictionary).IsAssignableFrom(type))
+            {
+                var arguments = type.IsGenericType ? type.GetGenericArguments() : new[] { typeof(string), typeof(object) };
+                var dictionary = (IDictionary)Activator.CreateInstance(type);
+                foreach (var pair in data.AsDictionary) dictionary[Deserialize(new fsData(pair.Key), arguments[0], null)] = Deserialize(pair.Value, arguments[1], null);
+                return dictionary;
+            }
             // A struct is filled inside its box, so the members set by reflection stay in the returned value.
             object result = existing ?? Activator.CreateInstance(type, true);
             var members = data.AsDictionary;
@@ -221,6 +234,11 @@ namespace FullSerializer
             foreach (var prop in Properties(type))
                 if (members.TryGetValue(prop.Name, out value)) prop.SetValue(result, Deserialize(value, prop.PropertyType, null), null);
             return result;
+        }
+
+        private static void Check(fsResult result)
+        {
+            if (result.Failed) throw new FormatException(result.FormattedMessages);
         }
 
         private static object Natural(fsData data)
@@ -239,7 +257,7 @@ namespace FullSerializer
 
         private static IEnumerable<FieldInfo> Fields(Type type)
         {
-            return type.GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => !f.IsNotSerialized && !f.IsInitOnly);
+            return type.GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false));
         }
 
         private static IEnumerable<PropertyInfo> Properties(Type type)
@@ -331,7 +349,7 @@ namespace FullSerializer
                 }
                 return fsResult.Success;
             }
-            catch (JsonException e) { return fsResult.Fail(e.Message); }
+            catch (Exception e) { return fsResult.Fail(e.Message); }
         }
 
         private static fsData FromToken(JToken token)
@@ -342,7 +360,7 @@ namespace FullSerializer
                 case JTokenType.Array: return new fsData(token.Select(FromToken).ToList());
                 case JTokenType.Integer:
                     var value = ((JValue)token).Value;
-                    return value is long ? new fsData((long)value) : new fsData(Convert.ToDouble(value, CultureInfo.InvariantCulture));
+                    return value is long ? new fsData((long)value) : new fsData((double)token);
                 case JTokenType.Float: return new fsData((double)token);
                 case JTokenType.String: return new fsData((string)token);
                 case JTokenType.Boolean: return new fsData((bool)token);

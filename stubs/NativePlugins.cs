@@ -195,15 +195,11 @@ namespace VoxelBusters.Utility
                 _onCompletion(shot);
         }
 
-        /// <summary>A texture of the given size whose pixels are all set to white.</summary>
+        /// <summary>A texture of the given size with its pixels set, all blank.</summary>
         internal static Texture2D Blank(int width, int height)
         {
-            Color32[] pixels = new Color32[width * height];
-            Color32 white = new Color32(255, 255, 255, 255);
-            for (int i = 0; i < pixels.Length; i++)
-                pixels[i] = white;
             Texture2D texture = new Texture2D(width, height);
-            texture.SetPixels32(pixels);
+            texture.SetPixels32(new Color32[width * height]);
             texture.Apply();
             return texture;
         }
