@@ -34,11 +34,11 @@ public static class Host
         GameScenes.Register();
     }
 
-    /// <summary>Loads a scene at the end of a frame, as the game does.</summary>
+    /// <summary>Loads a scene at the end of a frame, as the game does, and runs the frames of its start.</summary>
     public static void Open(string scene)
     {
         UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
-        Engine.Step();
+        Engine.Run(0.1f);
     }
 
     /// <summary>Runs one command; false when the host should end.</summary>

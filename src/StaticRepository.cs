@@ -159,8 +159,8 @@ public static class StaticRepository
     }
 
     /// <summary>
-    /// Off until the user turns it on: an unsaved value reads the default, and a null default reads
-    /// as off.
+    /// SaveRepository already falls back to secondCameraEnabledDefaultValue; that default is null
+    /// (never chosen), which reads as off.
     /// </summary>
     public static bool SecondCameraEnabled
     {
@@ -168,6 +168,10 @@ public static class StaticRepository
         set { SaveRepository.SecondCameraEnabled = value; }
     }
 
+    /// <summary>
+    /// SaveRepository falls back to disablePreviewReminderDefault, so the reminder is on until
+    /// the user turns it off.
+    /// </summary>
     public static bool DisablePreviewReminder
     {
         get { return SaveRepository.DisablePreviewReminder ?? false; }

@@ -138,6 +138,7 @@ namespace FullSerializer
         private static Dictionary<Type, Type> converterTypes;
         private readonly Dictionary<Type, fsDirectConverter> converters = new Dictionary<Type, fsDirectConverter>();
 
+        /// <summary>The value's own type decides how it is written; storageType is kept for the callers.</summary>
         public fsResult TrySerialize(Type storageType, object instance, out fsData data)
         {
             try { data = Serialize(instance); return fsResult.Success; }
