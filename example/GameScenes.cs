@@ -31,7 +31,7 @@ public static partial class GameScenes
     static void Start()
     {
         var panel = Kit.Panel("Panel", Canvas());
-        Kit.On<AutoRescaleToFitScreenBehavior>(panel.gameObject).scaleHeight = 1920f;
+        Kit.On<AutoRescaleToFitScreenBehavior>(panel.gameObject);
         var start = Kit.On<StratBehavior>(panel.gameObject);
         start.panelMotion = panel;
         Kit.Label("Title", panel.transform, "Start_Screen_Title");

@@ -15,6 +15,8 @@ using UnityEngine.UI;
 public static class Host
 {
     static bool printing;
+    static bool listening;
+    static float loadedAt = -1;
 
     /// <summary>Registers the scenes and the prefab and points the save folder at saveFolder.</summary>
     public static void Setup(string saveFolder, bool testMode, bool print)
@@ -26,6 +28,12 @@ public static class Host
         Application.persistentDataPath = saveFolder;
         Directory.CreateDirectory(saveFolder);
         LocalisationService.Init();
+        loadedAt = -1;
+        if (!listening)
+        {
+            Engine.Printed += line => { if (line.StartsWith("[scene] ")) loadedAt = Time.time; };
+            listening = true;
+        }
         if (print && !printing)
         {
             Engine.Printed += Console.WriteLine;
@@ -66,13 +74,25 @@ public static class Host
                 break;
             case "wait":
                 Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                StartLoadedScene();
                 return !Engine.QuitRequested;
             case "show": Engine.Report(Show()); break;
             case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(arg); break;
             default: Engine.Report("[host] commands: click NAME.METHOD [ARG], set NAME VALUE, press LABEL, pick [FILE], key KEY, wait SECONDS, show, scene NAME, quit"); break;
         }
         Engine.Step();
+        StartLoadedScene();
         return !Engine.QuitRequested;
+    }
+
+    /// <summary>
+    /// On the phone no input reaches a scene before its scripts' Start has run; so a scene loaded at the
+    /// end of the last frame gets its start frame (and so on, when that start loads another) before the
+    /// next command.
+    /// </summary>
+    static void StartLoadedScene()
+    {
+        while (loadedAt == Time.time && !Engine.QuitRequested) Engine.Step();
     }
 
     /// <summary>Calls the public METHOD on the components of NAME: a type's name, an object's name or a path.</summary>
@@ -151,6 +171,8 @@ public static class Host
         sb.Append(new string(' ', depth * 2)).Append(o.name);
         foreach (var c in o.GetComponents<Component>()) sb.Append(Describe(c));
         var t = o.transform;
+        var size = ((RectTransform)t).sizeDelta;
+        if (o.GetComponent<Graphic>() == null && (size.x != 100 || size.y != 100)) sb.Append(" size" + size);
         if (t.localPosition != Vector3.zero) sb.Append(" pos" + t.localPosition);
         if (t.rotation.eulerAngles != Vector3.zero) sb.Append(" rot" + t.rotation.eulerAngles);
         if (t.localScale != Vector3.one) sb.Append(" scale" + t.localScale);
