@@ -27,16 +27,6 @@ public class BroadcastException : Exception
 }
 
 /// <summary>
-/// Thrown when a listener is added to an event whose listeners have another signature.
-/// </summary>
-public class ListenerException : Exception
-{
-    public ListenerException(string msg) : base(msg)
-    {
-    }
-}
-
-/// <summary>
 /// The event table behind Messenger: for each event name, its handlers in calling order. Priority
 /// handlers run before the others; within each group handlers run in the order they were added.
 /// </summary>
@@ -52,11 +42,6 @@ public static class MessengerInternal
         public int Count
         {
             get { return priority.Count + normal.Count; }
-        }
-
-        public Type HandlerType
-        {
-            get { return priority.Count > 0 ? priority[0].GetType() : normal[0].GetType(); }
         }
     }
 
@@ -79,13 +64,6 @@ public static class MessengerInternal
             {
                 listeners = new Listeners();
                 eventTable.Add(eventType, listeners);
-            }
-            else if (listeners.Count > 0 && listeners.HandlerType != handler.GetType())
-            {
-                // One event, one signature: a broadcast fetches every handler as one delegate type.
-                throw new ListenerException(string.Format(
-                    "Listener for event \"{0}\" has signature {1}, but the event's listeners have {2}.",
-                    eventType, handler.GetType().Name, listeners.HandlerType.Name));
             }
 
             if (priority)
@@ -156,26 +134,14 @@ public static class MessengerInternal
             int i = 0;
             foreach (Delegate handler in listeners.priority)
             {
-                handlers[i++] = Cast<T>(eventType, handler);
+                handlers[i++] = (T)(object)handler;
             }
             foreach (Delegate handler in listeners.normal)
             {
-                handlers[i++] = Cast<T>(eventType, handler);
+                handlers[i++] = (T)(object)handler;
             }
             return handlers;
         }
-    }
-
-    private static T Cast<T>(string eventType, Delegate handler) where T : class
-    {
-        T typed = handler as T;
-        if (typed == null)
-        {
-            throw new BroadcastException(string.Format(
-                "Broadcasting event \"{0}\" as {1}, but its listeners have signature {2}.",
-                eventType, typeof(T).Name, handler.GetType().Name));
-        }
-        return typed;
     }
 
     /// <summary>
