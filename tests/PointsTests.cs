@@ -91,7 +91,7 @@ public class PointsTests : GameTest
         Assert.Equal(2, SaveRepository.UploadedVideosGUID.Count);
         Assert.True(Reported("filter=metadata.GUID:" + SaveRepository.UploadedVideosGUID[1] + "&type=video&game_id=1&offset=0&limit=1&"));
         Assert.Equal(Everyplay.AccountUserId, SaveRepository.EveryplayUserId);
-        Assert.Contains(Everyplay.Videos[0].Id, SaveRepository.UploadedVideos);
+        Assert.Equal(new[] { Everyplay.Videos[0].Id }, SaveRepository.UploadedVideos);
         Assert.Equal(StaticRepository.rewardPublishVideo, SaveRepository.FunPoints);
     }
 
@@ -105,7 +105,7 @@ public class PointsTests : GameTest
         Do("click EveryplayBehavior.ShareVideoClick");
         Assert.Equal(new[] { Everyplay.Videos[0].Id }, SaveRepository.UploadedVideos);
         Assert.Equal(StaticRepository.defaultFunPoints, SaveRepository.FunPoints);
-        Assert.False(Reported("[everyplay] get"));
+        Assert.False(Reported("[everyplay] get") || Reported("[exception]"));
         Assert.Equal("", SaveRepository.EveryplayUserId);
     }
 }

@@ -158,7 +158,7 @@ namespace UnityEngine
             }
             var comp = obj as Component;
             obj.destroyed = true;
-            if (comp != null)
+            if (!ReferenceEquals(comp, null))
             {
                 if (comp is MonoBehaviour) Call(comp, "OnDestroy");
                 timers.RemoveAll(t => t.owner == (object)comp);
