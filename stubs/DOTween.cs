@@ -2,7 +2,6 @@
 // shortcuts that the scripts call, played over the engine stand-in's frames.
 using System;
 using System.Collections.Generic;
-using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -444,7 +443,6 @@ namespace DG.Tweening
         static void Frame()
         {
             float dt = Time.deltaTime;
-            ExceptionDispatchInfo error = null;
             foreach (Tween t in live.ToArray())
             {
                 if (t.killed || t.owner != null || !live.Contains(t)) continue;
@@ -459,15 +457,14 @@ namespace DG.Tweening
                 }
                 catch (Exception e)
                 {
-                    // The failing tween is killed, the others still play, and the error goes on to
-                    // the engine, which reports it as it does a script's.
+                    // Safe mode, as in the library: a tween whose setter fails (its object was
+                    // destroyed with the scene) is killed with a note and the others still play.
                     Kill(t);
-                    if (error == null) error = ExceptionDispatchInfo.Capture(e);
+                    Engine.Report("[tween] killed: " + e.Message);
                     continue;
                 }
                 if (t.finished) Kill(t);
             }
-            if (error != null) error.Throw();
         }
 
         static void Kill(Tween t)
