@@ -174,20 +174,10 @@ public static class Everyplay
             Engine.Report("[everyplay] sharing modal: the recording is already shared as video " + LastRecording.UploadedAs);
             return;
         }
-        var video = new Video
-        {
-            Id = nextId++,
-            Duration = LastRecording.Duration,
-            Metadata = new Dictionary<string, object>(LastRecording.Metadata),
-            UserId = AccountUserId,
-            UserName = AccountUserName
-        };
-        object title;
-        video.Title = video.Metadata.TryGetValue("Title", out title) ? Convert.ToString(title, CultureInfo.InvariantCulture) : null;
+        var video = AddVideo(AccountUserId, AccountUserName, LastRecording.Metadata, 0, null, LastRecording.Duration);
         LastRecording.UploadedAs = video.Id;
         Engine.Report(string.Format("[everyplay] uploading video {0}: {1}", video.Id, video.Title));
         if (UploadDidStart != null) UploadDidStart(video.Id);
-        Videos.Add(video);
         Engine.Report("[everyplay] uploaded video " + video.Id);
         if (UploadDidComplete != null) UploadDidComplete(video.Id);
     }
