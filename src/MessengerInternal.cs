@@ -120,15 +120,15 @@ public static class MessengerInternal
     }
 
     /// <summary>
-    /// The event's handlers as T, priority handlers first, or null when the event has none. The
-    /// array is a copy, so handlers may add or remove listeners while it is walked.
+    /// The event's handlers as T, priority handlers first, or an empty array when the event has
+    /// none. The array is a copy, so handlers may add or remove listeners while it is walked.
     /// </summary>
     public static T[] GetInvocationList<T>(string eventType) where T : class
     {
         lock (tableLock)
         {
             Listeners listeners;
-            if (!eventTable.TryGetValue(eventType, out listeners) || listeners.Count == 0) return null;
+            if (!eventTable.TryGetValue(eventType, out listeners) || listeners.Count == 0) return new T[0];
 
             T[] handlers = new T[listeners.Count];
             int i = 0;

@@ -55,12 +55,18 @@ public class CoreTests : GameTest
 
         Messenger.RemoveListener("e");
         Messenger<int>.Broadcast("e", 0);
+        Messenger<int, int>.Broadcast("e", 0, 0);
+        Messenger.Broadcast<int>("e", v => got.Add("r"));
+        Messenger<int>.AddListener("e", a);
+        Messenger<int>.Broadcast("e", 0);
+        Assert.Equal(new[] { "b", "a" }, got);
+        Messenger.RemoveListener("e");
         Assert.Throws<BroadcastException>(() => Messenger<int>.Broadcast("e", 0, MessengerMode.REQUIRE_LISTENER));
 
         Messenger.AddListener("x", () => got.Add("x"));
         Messenger.Clear();
         Messenger.Broadcast("x");
-        Assert.Equal(new[] { "b" }, got);
+        Assert.Equal(new[] { "b", "a" }, got);
         Assert.Throws<BroadcastException>(() => Messenger.Broadcast("x", MessengerMode.REQUIRE_LISTENER));
     }
 
