@@ -11,6 +11,7 @@ using System.Text;
 public static class LocalisationService
 {
     private static Dictionary<string, string> texts;
+    private static string loadedLocale;
 
     /// <summary>
     /// Loads the texts of the current locale again, as after a language change.
@@ -18,6 +19,7 @@ public static class LocalisationService
     public static void Init()
     {
         texts = new Dictionary<string, string>();
+        loadedLocale = StaticRepository.LocaleCode;
         string path = Path.Combine(AppContext.BaseDirectory, "Localisation", StaticRepository.LocaleCode + ".txt");
         if (!File.Exists(path)) return;
 
@@ -32,11 +34,11 @@ public static class LocalisationService
 
     /// <summary>
     /// The key's text in the current locale, or the key itself when it has no text (prank names are
-    /// shown that way). The texts load on first use.
+    /// shown that way). The texts load on first use and again when the locale has changed.
     /// </summary>
     public static string GetText(string key)
     {
-        if (texts == null)
+        if (texts == null || loadedLocale != StaticRepository.LocaleCode)
         {
             Init();
         }

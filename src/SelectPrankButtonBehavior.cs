@@ -102,9 +102,6 @@ public class SelectPrankButtonBehavior : MonoBehaviour {
 	}
 
 	public void PurchasePrank(){
-		// The selection is stored before the dialog is answered, so declining still leaves this
-		// prank selected.
-		StaticRepository.SelectedPrank = this.PrankSettings.name;
 		var msgFormat = LocalisationService.GetText ("MSG_ConfirmPurchasePrank");
 		var message = String.Format (msgFormat, this.PrankSettings.name, prankPrice);
 		var title = LocalisationService.GetText ("MSG_ConfirmPurchasePrankTitle");
@@ -120,6 +117,7 @@ public class SelectPrankButtonBehavior : MonoBehaviour {
 		// buttons refresh afterwards.
 		StaticRepository.FunPoints -= prankPrice;
 		this.PrankSettings.puchased = true;
+		StaticRepository.SelectedPrank = this.PrankSettings.name;
 		Messenger.Broadcast (Messeages.SavePrankSettings);
 		Messenger.Broadcast ("InitPrankButton");
 		MonoSingleton<SelectPrankBehavior>.Instance.ShowHint (LocalisationService.GetText (hintText));

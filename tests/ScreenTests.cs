@@ -163,6 +163,7 @@ public class ScreenTests : GameTest
         Open(Scenes.SelectPrank);
         Do("click UFO.OnClickPrank", "press " + Text("MSG_NoThanks"));
         Assert.False(ES2.Exists(StaticVariables.PrankSettings));
+        Assert.Equal(StaticRepository.defaultPrankName, SaveRepository.SelectedPrank);
         Do("click CustomImageSlide.OnClickPrank");
         Assert.True(Reported("[dialog] " + Text("MSG_PrankPurchaseFail")));
         Assert.True(Shown("Reminder"));
@@ -242,11 +243,13 @@ public class ScreenTests : GameTest
         Assert.Null(NavigationController.PeekPreviousSceneName());
     }
 
-    /// <summary>J11: Clear data works only in test mode, then goes back.</summary>
+    /// <summary>J11: Clear data works only in test mode, then goes back in the default language.</summary>
     [Fact]
     public void SettingsClearDataOnlyInTestMode()
     {
         Agreed();
+        SaveRepository.LocaleCode = "es";
+        LocalisationService.Init();
         NavigationController.Push(Scenes.GetSmiles);
         Open(Scenes.Settings);
         Do("click SettingsBehavior.ClearData");
@@ -258,6 +261,7 @@ public class ScreenTests : GameTest
         Assert.False(Directory.Exists(SaveFolder) && Directory.EnumerateFiles(SaveFolder).Any());
         Wait(1);
         Assert.Equal(Scenes.GetSmiles, Scene);
+        Assert.Equal("Watch a video", Find<Text>("WatchVideo/Label").text);
     }
 
     /// <summary>J12: a new locale reloads Settings in it; the same one closes the panel.</summary>
