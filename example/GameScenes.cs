@@ -204,6 +204,7 @@ public static partial class GameScenes
         var smiles = Kit.On<GetSmileysBehavior>(panel.gameObject);
         smiles.panelMotion = panel;
         Kit.Add<SimpleAddBehavior>("Ads", canvas);
+        Kit.Add<RecordController>("Recorder", canvas);
         smiles.messageText = Kit.Txt("Message", panel.transform);
         smiles.btnWatchVideo = Kit.Btn("WatchVideo", panel.transform, "GetSmiles_WatchVideo");
         smiles.btnPublishVideo = Kit.Btn("PublishVideo", panel.transform, "GetSmiles_PublishVideo");

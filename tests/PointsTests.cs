@@ -53,8 +53,11 @@ public class PointsTests : GameTest
         Assert.True(Publishable());
         Do("click GetSmileysBehavior.PublishVideo");
         Assert.Single(Everyplay.Videos);
-        SaveRepository.LastVideoUploadedTime = DateTime.Now;
+        Assert.Equal(StaticRepository.defaultFunPoints + StaticRepository.rewardPublishVideo, SaveRepository.FunPoints);
+        Assert.Equal(DateTime.Now.Date, SaveRepository.LastVideoUploadedTime.Date);
         Assert.False(Publishable());
+        Do("click GetSmileysBehavior.PublishVideo");
+        Assert.Equal(StaticRepository.defaultFunPoints + StaticRepository.rewardPublishVideo, SaveRepository.FunPoints);
         SaveRepository.LastVideoUploadedTime = DateTime.Now.AddDays(-1);
         StaticRepository.EveryplayRecordExists = false;
         Assert.False(Publishable());
