@@ -59,10 +59,10 @@ public static class Everyplay
     public static event Action<int> UploadDidComplete;
 
     static Action<bool> readyForRecording;
-    /// <summary>Each subscriber hears at once that recording is ready.</summary>
+    /// <summary>Each subscriber hears at once whether recording is ready, that is supported.</summary>
     public static event Action<bool> ReadyForRecording
     {
-        add { readyForRecording += value; if (value != null) value(true); }
+        add { readyForRecording += value; if (value != null) value(IsRecordingSupported()); }
         remove { readyForRecording -= value; }
     }
 

@@ -126,5 +126,10 @@ public class EveryplayTests : GameTest
         Wait(0.1f);
         Assert.Equal("every play is NOT supported", Find<Text>("Supported").text);
         Assert.Equal("recording is NOT supported", Find<Text>("RecordingSupported").text);
+
+        Open(Scenes.Camera);
+        Assert.False(StaticRepository.RecordingIsSupported);
+        Open(Scenes.Everyplay);
+        Assert.Equal("not ready for recording", Find<Text>("ReadyForRecording").text);
     }
 }
