@@ -20,7 +20,7 @@ public static class LocalisationService
     {
         texts = new Dictionary<string, string>();
         loadedLocale = StaticRepository.LocaleCode;
-        string path = Path.Combine(AppContext.BaseDirectory, "Localisation", StaticRepository.LocaleCode + ".txt");
+        string path = Path.Combine(AppContext.BaseDirectory, "Localisation", loadedLocale + ".txt");
         if (!File.Exists(path)) return;
 
         foreach (string line in File.ReadAllLines(path, Encoding.UTF8))

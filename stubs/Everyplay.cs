@@ -59,7 +59,7 @@ public static class Everyplay
     public static event Action<int> UploadDidComplete;
 
     static Action<bool> readyForRecording;
-    /// <summary>Each subscriber hears at once whether recording is ready, that is supported.</summary>
+    /// <summary>Each subscriber hears at once whether recording is ready: it is when recording is supported.</summary>
     public static event Action<bool> ReadyForRecording
     {
         add { readyForRecording += value; if (value != null) value(IsRecordingSupported()); }
