@@ -82,7 +82,7 @@ public class CameraController : MonoSingleton<CameraController>
     {
         if (StaticRepository.TermsAgreed == false)
         {
-            NavigateToScene("Start");
+            SceneManager.LoadScene("Start");
         }
     }
 

@@ -31,6 +31,7 @@ public class CameraCrack : MonoBehaviour
 
     public double doubleClickDelayMS = 300f;
     private DateTime previousClick = DateTime.MinValue;
+    private Texture2D snapTex;
 
     void Awake()
     {
@@ -89,8 +90,10 @@ public class CameraCrack : MonoBehaviour
         // are read; ReadPixels needs end-of-frame to read the finished frame.
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
-        // A new full-screen texture is made on each capture.
-        Texture2D tex = new Texture2D(Screen.width, Screen.height);
+        // A new full-screen texture is made on each capture; the last capture's one is released.
+        if (snapTex != null)
+            Destroy(snapTex);
+        Texture2D tex = snapTex = new Texture2D(Screen.width, Screen.height);
         tex.ReadPixels (new Rect (0f, 0f, Screen.width, Screen.height), 0, 0);
         tex.Apply();
 

@@ -45,7 +45,7 @@ public class CameraSettingsBehavior : MonoBehaviour, INavigationScreen
     {
         devices = WebCamTexture.devices;
         // Every visit to this screen starts at the first listed device and overwrites the stored
-        // first camera name with it. If the device list is empty, indexing it fails.
+        // first camera name with it. With no device listed the stored name stays.
         currentDeviceIndex = 0;
         SelectCamera();
         BuildReportText();
@@ -61,7 +61,8 @@ public class CameraSettingsBehavior : MonoBehaviour, INavigationScreen
         webCamTexture = new WebCamTexture();
         imgCam.texture = webCamTexture;
         // Choosing a camera here also saves it as the first camera used by the camera scene.
-        webCamTexture.deviceName = StaticRepository.FirstCameraName = devices[currentDeviceIndex].name;
+        if (devices.Length > 0)
+            webCamTexture.deviceName = StaticRepository.FirstCameraName = devices[currentDeviceIndex].name;
         webCamTexture.Play();
         SetCameraAspectRatio();
     }

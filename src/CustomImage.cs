@@ -103,6 +103,12 @@ public class CustomImage : MonoBehaviour
 
     private void TakeSnapShot()
     {
+        if (snapShotTex != null)
+        {
+            // The last capture's sprite and texture are released before the next one is made.
+            Destroy(snapShotImg.sprite);
+            Destroy(snapShotTex);
+        }
         // Snapshot is taken before the HUD camera is shown, so it holds only the live camera
         // frame.
         snapShotTex = MonoSingleton<WebCamUI>.Instance.TakeSnapshot32();
@@ -131,7 +137,8 @@ public class CustomImage : MonoBehaviour
         }
 
         var rect = image.GetComponent<RectTransform>();
-        var settings = SaveRepository.GetPrankImageSettings(imageVarName);
+        // With no saved settings the overlay is centred and stretched, as with both fit flags off.
+        var settings = SaveRepository.GetPrankImageSettings(imageVarName) ?? new ImageSettings();
 
         if (settings.customSize == true)
         {

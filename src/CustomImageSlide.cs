@@ -108,6 +108,12 @@ public class CustomImageSlide : MonoBehaviour
 
     private void TakeSnapShot()
     {
+        if (snapShotTex != null)
+        {
+            // The last capture's sprite and texture are released before the next one is made.
+            Destroy(snapShotImg.sprite);
+            Destroy(snapShotTex);
+        }
         snapShotTex = MonoSingleton<WebCamUI>.Instance.TakeSnapshot32();
         MonoSingleton<WebCamUI>.Instance.ShowHudCamera(true);
         r_snapShotImg.sprite = snapShotImg.sprite = Sprite.Create(snapShotTex,
@@ -136,8 +142,9 @@ public class CustomImageSlide : MonoBehaviour
         }
 
         var rect = image.GetComponent<RectTransform>();
-        // Settings key is one-based, matching the texture keys.
-        var settings = SaveRepository.GetPrankImageSettings("CustomImageSlide" + (pictureIndex + 1));
+        // Settings key is one-based, matching the texture keys. With none saved the overlay is
+        // centred and stretched.
+        var settings = SaveRepository.GetPrankImageSettings("CustomImageSlide" + (pictureIndex + 1)) ?? new ImageSettings();
 
         if(settings.customSize == true)
         {

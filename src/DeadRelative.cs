@@ -72,7 +72,7 @@ public class DeadRelative : MonoBehaviour
             Invoke("BreakScreen", 3);
             pictureIndex = 0;
         }
-        if (listOfPrankImages.Length == pictureIndex)
+        if (pictureIndex == 0)
         {
             MonoSingleton<RecordController>.Instance.TakeThumbnail(0.4f);
         }
@@ -80,6 +80,12 @@ public class DeadRelative : MonoBehaviour
 
     void TakeSnapShot()
     {
+        if (snapShotTex != null)
+        {
+            // The last capture's sprite and texture are released before the next one is made.
+            Destroy(snapShotImg.sprite);
+            Destroy(snapShotTex);
+        }
         snapShotTex = MonoSingleton<WebCamUI>.Instance.TakeSnapshot32();
         MonoSingleton<WebCamUI>.Instance.ShowHudCamera(true);
 

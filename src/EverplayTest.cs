@@ -17,6 +17,10 @@ public class EverplayTest : MonoBehaviour {
 		Everyplay.ReadyForRecording += OnReadyForRecording;
 	}
 
+	void OnDestroy () {
+		Everyplay.ReadyForRecording -= OnReadyForRecording;
+	}
+
 	// Update is called once per frame
 	void Update () {
 		// Polled every frame, so the support texts follow any change without extra events.

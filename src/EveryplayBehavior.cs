@@ -93,7 +93,7 @@ public class EveryplayBehavior : MonoBehaviour
     {
         if (videos != null)
         {
-            for (int i = 0; i < videos.Count; i++)
+            for (int i = 0; i < videos.Count && i < StaticRepository.searchResultPageSize; i++)
             {
                 var video = videos[i] as Dictionary<string, System.Object>;
                 CreateVideoButton(video, i);
@@ -166,8 +166,7 @@ public class EveryplayBehavior : MonoBehaviour
 
     void PerformSearch()
     {
-        // Only one request runs at a time. Page changes made during a request still change the
-        // index but fetch nothing.
+        // Only one request runs at a time; the page buttons are disabled while it runs.
         if (searchInProgress) return;
 
         // Needs the user id for the filter, so nothing is searched before it is known.
@@ -226,12 +225,18 @@ public class EveryplayBehavior : MonoBehaviour
 
     void EnableToggles(bool enable)
     {
-        // Previous is enabled from page 2 onward. Next is enabled when the last result held at
-        // least a full page.
-        previousPage.interactable = CurrentPageIndex > 0;
-        nextPage.interactable = videos != null && !(videos.Count < StaticRepository.searchResultPageSize);
+        // Previous is enabled from page 2 onward. Next is enabled when the last result held the
+        // row past the page size.
+        previousPage.interactable = enable && CurrentPageIndex > 0;
+        nextPage.interactable = enable && videos != null && videos.Count > StaticRepository.searchResultPageSize;
     }
 
+
+    void OnDestroy()
+    {
+        Everyplay.UploadDidStart -= Everyplay_UploadDidStart;
+        Everyplay.UploadDidComplete -= Everyplay_UploadDidComplete;
+    }
 
     public void NavigateToScene(string sceneName)
     {

@@ -79,7 +79,7 @@ public class EveryplayTopBehavior : MonoBehaviour
     {
         if (videos != null)
         {
-            for (int i = 0; i < videos.Count; i++)
+            for (int i = 0; i < videos.Count && i < StaticRepository.searchResultPageSize; i++)
             {
                 var video = videos[i] as Dictionary<string, System.Object>;
                 CreateVideoButton(video, i);
@@ -127,8 +127,7 @@ public class EveryplayTopBehavior : MonoBehaviour
 
         Everyplay.MakeRequest("get", url, null, (string data) =>
         {
-            // The response also holds one row past the page size, so a full page can show that
-            // extra row.
+            // A row past the page size only tells that a next page exists; it is not shown.
             videos = Json.Deserialize(data) as List<System.Object>;
             PopulateButtons();
             searchInProgress = false;
@@ -176,8 +175,8 @@ public class EveryplayTopBehavior : MonoBehaviour
         for (int i = 0; i < searchSettings.Length; i++)
             searchSettings[i].togle.interactable = enable;
 
-        previousPage.interactable = CurrentPageIndex > 0;
-        nextPage.interactable = videos != null && !(videos.Count < StaticRepository.searchResultPageSize);
+        previousPage.interactable = enable && CurrentPageIndex > 0;
+        nextPage.interactable = enable && videos != null && videos.Count > StaticRepository.searchResultPageSize;
     }
 
     public void HelpClick()

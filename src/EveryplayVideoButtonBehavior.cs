@@ -19,6 +19,8 @@ public class EveryplayVideoButtonBehavior : MonoBehaviour {
 	public Text videoLenght;
 	public Text videoDate;
 
+	Texture2D tumbNailTexture;
+
 	// Use this for initialization
 	void Start () {
 		panelMotion.onCloseEnd.AddListener(OnCloseEnd);
@@ -95,7 +97,10 @@ public class EveryplayVideoButtonBehavior : MonoBehaviour {
 		WWW www = new WWW(imageUrl);
 		yield return www;
 
-		Texture2D texture = new Texture2D (www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+		// Each read of www.texture makes a new texture, so it is read once and released.
+		Texture2D downloaded = www.texture;
+		Texture2D texture = tumbNailTexture = new Texture2D (downloaded.width, downloaded.height, TextureFormat.DXT1, false);
+		Destroy (downloaded);
 
 		www.LoadImageIntoTexture (texture);
 
@@ -135,5 +140,10 @@ public class EveryplayVideoButtonBehavior : MonoBehaviour {
 	/// </summary>
 	void OnCloseEnd(string arg){
 		Destroy (gameObject);
+	}
+
+	void OnDestroy(){
+		if (tumbNailTexture != null)
+			Destroy (tumbNailTexture);
 	}
 }

@@ -64,7 +64,8 @@ public class FunPointsWidgetBehavior : MonoBehaviour
     }
     private void ShowDialog()
     {
-        if (isDialogOpen) return;
+        // A widget without a panel has no reminder to open.
+        if (isDialogOpen || panelMotion == null) return;
 
         isDialogOpen = true;
         // The stamp is set on open, so the interval counts from when the reminder was shown.

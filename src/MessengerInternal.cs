@@ -47,33 +47,24 @@ public static class MessengerInternal
 
     private static readonly Dictionary<string, Listeners> eventTable = new Dictionary<string, Listeners>();
 
-    /// <summary>
-    /// Guards the table: besides the frame's own calls, a finalizer may remove listeners from the
-    /// collector's thread.
-    /// </summary>
-    private static readonly object tableLock = new object();
-
     public static void AddListener(string eventType, Delegate handler, bool priority)
     {
         if (handler == null) return;
 
-        lock (tableLock)
+        Listeners listeners;
+        if (!eventTable.TryGetValue(eventType, out listeners))
         {
-            Listeners listeners;
-            if (!eventTable.TryGetValue(eventType, out listeners))
-            {
-                listeners = new Listeners();
-                eventTable.Add(eventType, listeners);
-            }
+            listeners = new Listeners();
+            eventTable.Add(eventType, listeners);
+        }
 
-            if (priority)
-            {
-                listeners.priority.Add(handler);
-            }
-            else
-            {
-                listeners.normal.Add(handler);
-            }
+        if (priority)
+        {
+            listeners.priority.Add(handler);
+        }
+        else
+        {
+            listeners.normal.Add(handler);
         }
     }
 
@@ -82,10 +73,7 @@ public static class MessengerInternal
     /// </summary>
     public static void RemoveListener(string eventType)
     {
-        lock (tableLock)
-        {
-            eventTable.Remove(eventType);
-        }
+        eventTable.Remove(eventType);
     }
 
     /// <summary>
@@ -95,28 +83,22 @@ public static class MessengerInternal
     {
         if (handler == null) return;
 
-        lock (tableLock)
-        {
-            Listeners listeners;
-            if (!eventTable.TryGetValue(eventType, out listeners)) return;
+        Listeners listeners;
+        if (!eventTable.TryGetValue(eventType, out listeners)) return;
 
-            if (!listeners.normal.Remove(handler))
-            {
-                listeners.priority.Remove(handler);
-            }
-            if (listeners.Count == 0)
-            {
-                eventTable.Remove(eventType);
-            }
+        if (!listeners.normal.Remove(handler))
+        {
+            listeners.priority.Remove(handler);
+        }
+        if (listeners.Count == 0)
+        {
+            eventTable.Remove(eventType);
         }
     }
 
     public static void Clear()
     {
-        lock (tableLock)
-        {
-            eventTable.Clear();
-        }
+        eventTable.Clear();
     }
 
     /// <summary>
@@ -125,23 +107,20 @@ public static class MessengerInternal
     /// </summary>
     public static T[] GetInvocationList<T>(string eventType) where T : class
     {
-        lock (tableLock)
-        {
-            Listeners listeners;
-            if (!eventTable.TryGetValue(eventType, out listeners) || listeners.Count == 0) return new T[0];
+        Listeners listeners;
+        if (!eventTable.TryGetValue(eventType, out listeners) || listeners.Count == 0) return new T[0];
 
-            T[] handlers = new T[listeners.Count];
-            int i = 0;
-            foreach (Delegate handler in listeners.priority)
-            {
-                handlers[i++] = (T)(object)handler;
-            }
-            foreach (Delegate handler in listeners.normal)
-            {
-                handlers[i++] = (T)(object)handler;
-            }
-            return handlers;
+        T[] handlers = new T[listeners.Count];
+        int i = 0;
+        foreach (Delegate handler in listeners.priority)
+        {
+            handlers[i++] = (T)(object)handler;
         }
+        foreach (Delegate handler in listeners.normal)
+        {
+            handlers[i++] = (T)(object)handler;
+        }
+        return handlers;
     }
 
     /// <summary>
@@ -152,13 +131,8 @@ public static class MessengerInternal
     {
         if (mode != MessengerMode.REQUIRE_LISTENER) return;
 
-        bool listened;
-        lock (tableLock)
-        {
-            Listeners listeners;
-            listened = eventTable.TryGetValue(eventType, out listeners) && listeners.Count > 0;
-        }
-        if (!listened)
+        Listeners listeners;
+        if (!eventTable.TryGetValue(eventType, out listeners) || listeners.Count == 0)
         {
             throw new BroadcastException(string.Format(
                 "Broadcasting event \"{0}\" but no listener found.", eventType));

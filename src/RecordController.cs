@@ -178,8 +178,8 @@ public class RecordController : MonoSingleton<RecordController> {
     public  bool IsRecording()
     {
 
-        // A paused recording reports as not recording, so ToggleRecordingSession takes the start
-        // branch. That branch does nothing while Everyplay still counts it as recording.
+        // A paused recording reports as not recording; ToggleRecordingSession asks Everyplay itself,
+        // so it stops a paused recording.
         if (Everyplay.IsPaused())
             return false;
 
@@ -188,7 +188,7 @@ public class RecordController : MonoSingleton<RecordController> {
 
     public void ToggleRecordingSession()
     {
-        if (IsRecording())
+        if (Everyplay.IsRecording())
         {
             StopRecordingSession();
         }
@@ -352,6 +352,9 @@ public class RecordController : MonoSingleton<RecordController> {
         Everyplay.RecordingStarted -= RecordingStartedDelegate;
         Everyplay.RecordingStopped -= RecordingStoppedDelegate;
         Everyplay.UploadDidStart -= Everyplay_UploadDidStart;
+        Everyplay.UploadDidComplete -= Everyplay_UploadDidComplete;
+        Everyplay.ReadyForRecording -= OnReadyForRecording;
+        Everyplay.FaceCamRecordingPermission -= CheckForRecordingPermission;
         // This detaches Everyplay from the thumbnail texture before this object goes.
         Everyplay.SetThumbnailTargetTexture(null);
         StopRecording();

@@ -84,8 +84,8 @@ public class SelectPrankBehavior : MonoSingleton<SelectPrankBehavior>, INavigati
 
     public void InitScreenControls()
     {
-        // When the top of the stack is the start scene Back is shown instead of Settings.
-        if (NavigationController.PeekSceneName() == Scenes.Start)
+        // When the scene below this one is the start scene Back is shown instead of Settings.
+        if (NavigationController.PeekPreviousSceneName() == Scenes.Start)
         {
             backButton.SetActive(true);
             settingsButton.SetActive(false);

@@ -153,7 +153,7 @@ public class SelectPrankButtonBehavior : MonoBehaviour {
 		}
 	}
 
-	~SelectPrankButtonBehavior(){
+	void OnDestroy(){
 		Messenger.RemoveListener ("InitPrankButton");
 	}
 }

@@ -81,6 +81,12 @@ public class UFO : MonoBehaviour
 
     void TakeSnapShot()
     {        
+        if (snapShotTex != null)
+        {
+            // The last capture's sprite and texture are released before the next one is made.
+            Destroy(snapShotImg.sprite);
+            Destroy(snapShotTex);
+        }
         snapShotTex = MonoSingleton<WebCamUI>.Instance.TakeSnapshot32();
         MonoSingleton<WebCamUI>.Instance.ShowHudCamera(true);
 

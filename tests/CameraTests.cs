@@ -162,12 +162,16 @@ public class CameraTests : GameTest
         Assert.False(Active("Crack") || Everyplay.IsRecording());
         Assert.Equal(9, StaticRepository.FunPoints);
         Assert.True(PreviewOffered);
+        var grab = Find<Image>("CrackSnap").sprite.texture;
+        Do("click CameraController.CaptureClick");
+        Wait(0.04f);
+        Assert.True(grab == null);
     }
 
     [Fact]
     public void DeadRelativeShowsThreePicturesThenBreaksTheScreen()
     {
-        Camera("DeadRelative", false);
+        Camera("DeadRelative");
         var overlay = Find<Image>("PrankOverlay");
         Capture();
         Assert.Equal("relative_1", overlay.sprite.name);
@@ -183,6 +187,8 @@ public class CameraTests : GameTest
         Assert.True(Active("CameraGUI"));
         Assert.Equal(1, NPBinding.MediaLibrary.SavedToGallery);
         Capture();
+        Wait(0.3f);
+        Assert.Equal(1, Everyplay.ThumbnailsTaken);
         Assert.Equal("relative_3", overlay.sprite.name);
         Close("Confirm");
         Close("Delete");
@@ -212,8 +218,10 @@ public class CameraTests : GameTest
         Assert.True(PreviewOffered);
         Wait(1.1f);
         Assert.True(Active("CameraGUI"));
+        var shot = Find<Image>("SnapShot").sprite.texture;
         Do("click CameraController.CaptureClick");
         Wait(1);
+        Assert.True(shot == null);
         Close("Delete");
         Assert.Equal(8, StaticRepository.FunPoints);
     }
@@ -238,8 +246,12 @@ public class CameraTests : GameTest
     [Fact]
     public void CustomImageFollowsSavedCornersAndKeepsItsSpriteWithoutAPicture()
     {
-        SaveRepository.SavePrankImageSettings("CustomImage1", Corners());
         Camera("CustomImage", false);
+        Capture();
+        Assert.False(Active("CameraGUI"));
+        Close("Delete");
+        Wait(1.1f);
+        SaveRepository.SavePrankImageSettings("CustomImage1", Corners());
         Capture();
         Assert.Equal("overlay", Find<Image>("PrankOverlay").sprite.name);
         Assert.Equal(new Vector2(400, 400), Rect("PrankOverlay").sizeDelta);
@@ -250,7 +262,6 @@ public class CameraTests : GameTest
     public void CustomSlideShowsThreePicturesAndChargesOnlyAfterTheThird()
     {
         for (var i = 1; i <= 3; i++) SaveRepository.SaveCustomTexture("CustomImageSlide" + i, new Texture2D(100 * i, 100));
-        SaveRepository.SavePrankImageSettings("CustomImageSlide1", new ImageSettings());
         SaveRepository.SavePrankImageSettings("CustomImageSlide2", Corners());
         SaveRepository.SavePrankImageSettings("CustomImageSlide3", new ImageSettings { fitHorisontal = true });
         Camera("CustomImageSlide");

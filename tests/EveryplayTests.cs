@@ -29,7 +29,7 @@ public class EveryplayTests : GameTest
         Open(Scenes.Everyplay);
         Wait(1.5f);
         Assert.True(Reported("user_id=1001&type=video&game_id=1&offset=0&limit=11&sort=created_at:desc"));
-        Assert.Equal(Enumerable.Range(1, 11).Reverse().Select(i => "P" + i), Titles());
+        Assert.Equal(Enumerable.Range(2, 10).Reverse().Select(i => "P" + i), Titles());
         Assert.True(Find<Button>("Next").interactable);
         Assert.False(Find<Button>("Previous").interactable);
 
@@ -79,9 +79,11 @@ public class EveryplayTests : GameTest
         Everyplay.AddVideo("1", "ann", Meta("BrokenScreen"), 5);
         Everyplay.AddVideo("2", "bob", Meta("BrokenScreen"), 9);
         Everyplay.AddVideo("3", "cy", Meta("DeadRelative"), 1);
+        for (var i = 0; i < 9; i++) Everyplay.AddVideo("4", "dee", Meta("BrokenScreen"));
         Open(Scenes.EveryplayTop);
-        Wait(1);
-        Assert.Equal(new[] { "By: bob", "By: ann" }, Rows().Select(r => r.videoLenght.text));
+        Wait(2);
+        Assert.Equal(10, Rows().Length);
+        Assert.Equal(new[] { "By: bob", "By: ann" }, Rows().Take(2).Select(r => r.videoLenght.text));
 
         Do("click EveryplayTopBehavior.ChangePageIndex 1", "set DeadRelative on", "set UFO on", "wait 1.5");
         Assert.Equal("1", Find<Text>("PageIndex").text);
@@ -110,9 +112,11 @@ public class EveryplayTests : GameTest
         Assert.Equal(360, rows[0].tumbNailImage.sprite.texture.width);
         rows[0].VideoClick();
         Assert.Equal(new[] { "video " + video.Id }, Everyplay.Played);
+        var thumbnail = rows[0].tumbNailImage.sprite.texture;
 
         Open(Scenes.EveryplayTop);
         Assert.Equal("By: bob", Rows()[0].videoLenght.text);
+        Assert.True(thumbnail == null);
     }
 
     [Fact]

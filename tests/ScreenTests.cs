@@ -326,8 +326,10 @@ public class ScreenTests : GameTest
         Assert.Contains(Text("Recording_Supported") + Text("Recording_Supported_Yes"), Report());
         Assert.DoesNotContain(Text("MSG_PleaseConnectNetwork"), Report());
         StaticRepository.RecordingIsSupported = false;
+        Engine.Cameras = new WebCamDevice[0];
         Open("CameraSettings");
         Assert.Contains(Text("Recording_Supported") + Text("Recording_Supported_No"), Report());
+        Assert.Contains(Text("First_Camera_Selected") + "A", Report());
     }
 
     /// <summary>J15: balance shown, reminder at the margin once an interval, GetSmiles.</summary>

@@ -129,10 +129,6 @@ namespace UnityEngine
             if (!scenes.TryGetValue(name, out build)) { Report("[error] no scene named " + name); return; }
             foreach (var go in objects.Where(o => o.transform.parent == null).ToArray()) DestroyNow(go);
             objects.Clear(); timers.Clear(); routines.Clear(); pendingAwake.Clear();
-            // Objects of the old scene that nothing holds any more are finalised here, before the new
-            // scene's scripts register, rather than at a random later moment.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             ActiveScene = name;
             Report("[scene] " + name);
             building = true;
