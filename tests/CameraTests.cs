@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The camera screen, its five pranks and the recording (J5-J10, J16).</summary>
+/// <summary>The camera screen, its five pranks and the recording.</summary>
 public class CameraTests : GameTest
 {
     /// <summary>An agreed user of 20 on the opened camera with PRANK selected, recording if asked.</summary>

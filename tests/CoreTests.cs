@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Messenger (J21), the navigation stack (J22) and serialising (J23), called as the game calls them.</summary>
+/// <summary>Messenger, the navigation stack and serialising, called as the game calls them.</summary>
 public class CoreTests : GameTest
 {
     [Fact]

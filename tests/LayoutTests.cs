@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The layout behaviours (J24) and the tween demos (J25) in the example's scenes.</summary>
+/// <summary>The layout behaviours and the tween demos in the example's scenes.</summary>
 public class LayoutTests : GameTest
 {
     static Vector3 Size(string name)

@@ -20,7 +20,7 @@ public class SavedDataTests : GameTest
         };
     }
 
-    /// <summary>J20: every saved value is read back after a restart.</summary>
+    /// <summary>Every saved value is read back after a restart.</summary>
     [Fact]
     public void EverySavedValueSurvivesARestart()
     {
@@ -63,7 +63,7 @@ public class SavedDataTests : GameTest
         Assert.Equal(new[] { 3, 0, 0, 9 }, new[] { image.lbCornerX, image.lbCornerY, image.rtCornerX, image.rtCornerY });
     }
 
-    /// <summary>J20: a value never set reads as its default.</summary>
+    /// <summary>A value never set reads as its default.</summary>
     [Fact]
     public void ValuesNeverSetReadAsTheirDefaults()
     {

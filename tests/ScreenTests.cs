@@ -11,7 +11,7 @@ public class ScreenTests : GameTest
     static bool Shown(string name) { return Find(name).activeSelf; }
     static void Press(string key) { Do("press " + Text(key)); }
 
-    /// <summary>J1: age 20 agreed is saved, Help opens once the panel has closed.</summary>
+    /// <summary>Age 20 agreed is saved, Help opens once the panel has closed.</summary>
     [Fact]
     public void StartSavesTheAgreedUserAndOpensHelp()
     {
@@ -28,7 +28,7 @@ public class ScreenTests : GameTest
         Assert.Equal(Scenes.Help, Scene);
     }
 
-    /// <summary>J1: no age or one under 5 is refused; a decline saves nothing.</summary>
+    /// <summary>No age or one under 5 is refused; a decline saves nothing.</summary>
     [Fact]
     public void StartRejectsAMissingOrYoungAgeAndADecline()
     {
@@ -41,7 +41,7 @@ public class ScreenTests : GameTest
         Assert.False(ES2.Exists(StaticVariables.UserAge) || ES2.Exists(StaticVariables.TermsAgreed));
     }
 
-    /// <summary>J1: a new language reloads Start in it, the same one does not; disagree and Escape quit.</summary>
+    /// <summary>A new language reloads Start in it, the same one does not; disagree and Escape quit.</summary>
     [Fact]
     public void StartChangesLanguageAndQuits()
     {
@@ -58,7 +58,7 @@ public class ScreenTests : GameTest
         Assert.Equal(2, Lines.Count(l => l.StartsWith("[quit]")));
     }
 
-    /// <summary>J2: the first visit walks the pages one at a time to SelectPrank (a declined Skip stays).</summary>
+    /// <summary>The first visit walks the pages one at a time to SelectPrank (a declined Skip stays).</summary>
     [Fact]
     public void HelpFirstVisitWalksTheTabsToSelectPrank()
     {
@@ -81,7 +81,7 @@ public class ScreenTests : GameTest
         Assert.Null(NavigationController.PeekPreviousSceneName());
     }
 
-    /// <summary>J2: Skip asks; confirm opens SelectPrank.</summary>
+    /// <summary>Skip asks; confirm opens SelectPrank.</summary>
     [Fact]
     public void HelpSkipAsksToConfirm()
     {
@@ -93,7 +93,7 @@ public class ScreenTests : GameTest
         Assert.Equal(Scenes.SelectPrank, Scene);
     }
 
-    /// <summary>J2, J11: help from Settings opens its tab with Back and Prev/Next.</summary>
+    /// <summary>Help from Settings opens its tab with Back and Prev/Next.</summary>
     [Fact]
     public void HelpFromAScreenOpensItsTab()
     {
@@ -119,7 +119,7 @@ public class ScreenTests : GameTest
         Assert.Equal(Scenes.GetSmiles, Scene);
     }
 
-    /// <summary>J3: buy a locked prank, select an owned one, Save opens Camera.</summary>
+    /// <summary>Buy a locked prank, select an owned one, Save opens Camera.</summary>
     [Fact]
     public void SelectPrankBuysAndSelectsPranks()
     {
@@ -143,7 +143,7 @@ public class ScreenTests : GameTest
         Assert.NotNull(SaveRepository.GetPrankImageSettings("CustomImage1"));
     }
 
-    /// <summary>J3: the saved version is upgraded; a new user goes to Start.</summary>
+    /// <summary>The saved version is upgraded; a new user goes to Start.</summary>
     [Fact]
     public void SelectPrankUpgradesAndSendsANewUserToStart()
     {
@@ -153,7 +153,7 @@ public class ScreenTests : GameTest
         Assert.Equal(Scenes.Start, Scene);
     }
 
-    /// <summary>J3: a declined purchase changes nothing; too few points remind; Escape goes back.</summary>
+    /// <summary>A declined purchase changes nothing; too few points remind; Escape goes back.</summary>
     [Fact]
     public void SelectPrankDeclineAndTooFewPoints()
     {
@@ -173,7 +173,7 @@ public class ScreenTests : GameTest
         Assert.Equal(Scenes.GetSmiles, Scene);
     }
 
-    /// <summary>J3: a balance at the margin warns and leads to GetSmiles.</summary>
+    /// <summary>A balance at the margin warns and leads to GetSmiles.</summary>
     [Fact]
     public void SelectPrankLowBalanceLeadsToGetSmiles()
     {
@@ -186,7 +186,7 @@ public class ScreenTests : GameTest
         Assert.Equal(Scenes.GetSmiles, Scene);
     }
 
-    /// <summary>J4: picture, exclusive fit toggles, settings saved on leaving and shown again.</summary>
+    /// <summary>Picture, exclusive fit toggles, settings saved on leaving and shown again.</summary>
     [Fact]
     public void CustomImageTabSavesPictureAndSettings()
     {
@@ -217,7 +217,7 @@ public class ScreenTests : GameTest
         Assert.True(Shown("CustomImage1/LeftBottom"));
     }
 
-    /// <summary>J11: values shown with their texts; Save stores them and opens Camera.</summary>
+    /// <summary>Values shown with their texts; Save stores them and opens Camera.</summary>
     [Fact]
     public void SettingsShowAndSaveTheValues()
     {
@@ -243,7 +243,7 @@ public class ScreenTests : GameTest
         Assert.Null(NavigationController.PeekPreviousSceneName());
     }
 
-    /// <summary>J11: Clear data works only in test mode, then goes back in the default language.</summary>
+    /// <summary>Clear data works only in test mode, then goes back in the default language.</summary>
     [Fact]
     public void SettingsClearDataOnlyInTestMode()
     {
@@ -264,7 +264,7 @@ public class ScreenTests : GameTest
         Assert.Equal("Watch a video", Find<Text>("WatchVideo/Label").text);
     }
 
-    /// <summary>J12: a new locale reloads Settings in it; the same one closes the panel.</summary>
+    /// <summary>A new locale reloads Settings in it; the same one closes the panel.</summary>
     [Fact]
     public void LanguageWidgetSwitchesLanguage()
     {
@@ -285,7 +285,7 @@ public class ScreenTests : GameTest
 
     static string Report() { return Find<Text>("Report").text; }
 
-    /// <summary>J13: first camera, Next wraps, toggle saved, report; Save opens Camera.</summary>
+    /// <summary>First camera, Next wraps, toggle saved, report; Save opens Camera.</summary>
     [Fact]
     public void CameraSettingsChooseCameras()
     {
@@ -312,7 +312,7 @@ public class ScreenTests : GameTest
         Assert.Equal(Scenes.Camera, Scene);
     }
 
-    /// <summary>J13: no front camera saves off; known support shows yes or no.</summary>
+    /// <summary>No front camera saves off; known support shows yes or no.</summary>
     [Fact]
     public void CameraSettingsWithoutFrontCameraAndKnownSupport()
     {
@@ -332,7 +332,7 @@ public class ScreenTests : GameTest
         Assert.Contains(Text("First_Camera_Selected") + "A", Report());
     }
 
-    /// <summary>J15: balance shown, reminder at the margin once an interval, GetSmiles.</summary>
+    /// <summary>Balance shown, reminder at the margin once an interval, GetSmiles.</summary>
     [Fact]
     public void FunPointsWidgetRemindsWhenLow()
     {
