@@ -127,7 +127,7 @@ public static partial class GameScenes
         screen.defaultTumbNail = Kit.Sprite("default_thumbnail", 360, 640);
         Paging(panel.transform, out screen.gridview, out screen.previousPage, out screen.nextPage, out screen.PageIndexText);
         foreach (var name in new[] { "Replay", "Share", "Feed", "TopVideos", "Help" }) Kit.Btn(name, panel.transform, "Everyplay_" + name);
-        var status = Kit.Add<EverplayTest>("Status", canvas);
+        var status = Kit.Add<EveryplayTest>("Status", canvas);
         status.isSupported = Kit.Txt("Supported", status.transform);
         status.recordingIsSupported = Kit.Txt("RecordingSupported", status.transform);
         status.readyForRecording = Kit.Txt("ReadyForRecording", status.transform);
@@ -145,9 +145,9 @@ public static partial class GameScenes
     {
         var panel = Kit.Panel("Panel", Canvas());
         var filters = Kit.Obj("Filters", panel.transform).transform;
-        var settings = new EveryplatTopSettings[prankNames.Length];
+        var settings = new EveryplayTopSettings[prankNames.Length];
         for (var i = 0; i < prankNames.Length; i++)
-            settings[i] = new EveryplatTopSettings { togle = Kit.Toggle<Toggle>(prankNames[i], filters, prankNames[i]), searchFilter = "filter=metadata.Prank:" + prankNames[i] };
+            settings[i] = new EveryplayTopSettings { togle = Kit.Toggle<Toggle>(prankNames[i], filters, prankNames[i]), searchFilter = "filter=metadata.Prank:" + prankNames[i] };
         var screen = Kit.On<EveryplayTopBehavior>(panel.gameObject);
         screen.searchSettings = settings;
         screen.panelMotion = panel;

@@ -82,7 +82,7 @@ public class CameraController : MonoSingleton<CameraController>
     {
         if (StaticRepository.TermsAgreed == false)
         {
-            SceneManager.LoadScene("Start");
+            SceneManager.LoadScene(Scenes.Start);
         }
     }
 
@@ -153,7 +153,7 @@ public class CameraController : MonoSingleton<CameraController>
 
     public void MultiPictureClick()
     {
-        NavigateToScene("SelectPrank");
+        NavigateToScene(Scenes.SelectPrank);
     }
 
     public void PreviewRecordClick()
@@ -163,7 +163,7 @@ public class CameraController : MonoSingleton<CameraController>
 
     private void NavigateToSettings()
     {
-        NavigateToScene("Settings");
+        NavigateToScene(Scenes.Settings);
     }
 
   

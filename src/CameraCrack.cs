@@ -155,9 +155,9 @@ public class CameraCrack : MonoBehaviour
     {
         // With previousClick at MinValue the gap is huge, so the first tap always counts as a
         // first tap.
-        TimeSpan totalSec = new TimeSpan(DateTime.Now.Ticks - previousClick.Ticks);
+        TimeSpan sinceLastClick = new TimeSpan(DateTime.Now.Ticks - previousClick.Ticks);
 
-        if(totalSec.TotalMilliseconds > doubleClickDelayMS)
+        if(sinceLastClick.TotalMilliseconds > doubleClickDelayMS)
         {
             previousClick = DateTime.Now;
             return false;

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 public class CameraSettingsBehavior : MonoBehaviour, INavigationScreen
 {
-    readonly string defaultBackScene = "Settings";
+    readonly string defaultBackScene = Scenes.Settings;
 
     private int currentDeviceIndex = 0;
     private WebCamTexture webCamTexture;
@@ -75,7 +75,7 @@ public class CameraSettingsBehavior : MonoBehaviour, INavigationScreen
             secondCameraSelected.isOn = (bool)SaveRepository.SecondCameraEnabled;
         else
         {
-            var state = ValidateSecondCamera() ? true : false;
+            var state = ValidateSecondCamera();
             secondCameraSelected.isOn = state;
             SaveRepository.SecondCameraEnabled = state;
         }
@@ -211,9 +211,8 @@ public class CameraSettingsBehavior : MonoBehaviour, INavigationScreen
 
     private void OnCloseEnd(string arg)
     {
-        var ls = NavigationController.PeekSceneName(defaultBackScene);
         Messenger.Clear();
-        SceneManager.LoadScene(ls);
+        SceneManager.LoadScene(NavigationController.PeekSceneName(defaultBackScene));
     }
     private void OnDestroy()
     {

@@ -126,8 +126,8 @@ public class CustomImageSlide : MonoBehaviour
 
 
         r_snapShotImg.gameObject.SetActive(true);
-        var bResize = r_snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
-        bResize.ResizeImage(false);
+        var recordedResize = r_snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
+        recordedResize.ResizeImage(false);
     }
 
     private void SelectOverlaySprite(GameObject prOverlay)

@@ -89,19 +89,18 @@ public class DeadRelative : MonoBehaviour
         snapShotTex = MonoSingleton<WebCamUI>.Instance.TakeSnapshot32();
         MonoSingleton<WebCamUI>.Instance.ShowHudCamera(true);
 
-        Image img = snapShotImg;
         // The sprite covers the whole snapshot with a centre pivot. Both preview images share it.
         Sprite snapSprite = Sprite.Create(snapShotTex, new Rect(new Vector2(0, 0), new Vector2(snapShotTex.width, snapShotTex.height)), new Vector2(0.5f, 0.5f));
         r_snapShotImg.sprite = snapSprite;
-        img.sprite = snapSprite;
+        snapShotImg.sprite = snapSprite;
         snapShotImg.gameObject.SetActive(true);
 
         ResizeToFitScreenBehavior resize = snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
         resize.ResizeImage(false);
 
         r_snapShotImg.gameObject.SetActive(true);
-        ResizeToFitScreenBehavior resizeSnap2 = r_snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
-        resizeSnap2.ResizeImage(false);
+        ResizeToFitScreenBehavior recordedResize = r_snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
+        recordedResize.ResizeImage(false);
     }
 
     void SelectOverlaySprite(GameObject prOverlay)

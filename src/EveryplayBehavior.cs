@@ -128,7 +128,7 @@ public class EveryplayBehavior : MonoBehaviour
 
     void InitMovieTumbNail()
     {
-        Sprite img = (Sprite)StaticRepository.LastRecordTumbnail;
+        Sprite img = StaticRepository.LastRecordTumbnail;
 
         if (img != null)
             recordedVideo.sprite = img;
@@ -251,7 +251,6 @@ public class EveryplayBehavior : MonoBehaviour
     }
     private void OnCloseEnd(string arg)
     {
-        var ls = NavigationController.PeekSceneName(defaultBackScene);
-        SceneManager.LoadScene(ls);
+        SceneManager.LoadScene(NavigationController.PeekSceneName(defaultBackScene));
     }
 }

@@ -13,7 +13,7 @@ public class EveryplayTopBehavior : MonoBehaviour
     /// </summary>
     readonly string defaultBackScene = Scenes.Everyplay;
     List<System.Object> videos;
-    public EveryplatTopSettings[] searchSettings;
+    public EveryplayTopSettings[] searchSettings;
     public EMOpenCloseMotion panelMotion;
     public GameObject gridview;
     public Button nextPage;
@@ -103,9 +103,8 @@ public class EveryplayTopBehavior : MonoBehaviour
         inst.transform.localPosition = nPos;
 
         EveryplayVideoButtonBehavior builder = inst.GetComponent<EveryplayVideoButtonBehavior>();
-        // Rows use Init2 here instead of Init, so they are filled differently from the user's own
-        // list.
-        builder.Init2(video);
+        // Rows show the author where the user's own list shows the duration.
+        builder.InitWithAuthor(video);
         builder.Open(index * 0.1f); // Add delay
     }
 
@@ -198,15 +197,14 @@ public class EveryplayTopBehavior : MonoBehaviour
     }
     private void OnCloseEnd(string arg)
     {
-        var ls = NavigationController.PeekSceneName(defaultBackScene);
-        SceneManager.LoadScene(ls);
+        SceneManager.LoadScene(NavigationController.PeekSceneName(defaultBackScene));
     }
 }
 /// <summary>
 /// Pairs a toggle with the search filter used while that toggle is on.
 /// </summary>
 [Serializable]
-public class EveryplatTopSettings
+public class EveryplayTopSettings
 {
     public Toggle togle;
     public string searchFilter;

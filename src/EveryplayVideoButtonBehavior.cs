@@ -45,7 +45,7 @@ public class EveryplayVideoButtonBehavior : MonoBehaviour {
 		LoadTumbnailImage (Convert.ToString (video ["preview_thumbnail"]));
 	}
 
-	public void Init2(Dictionary<string, object> video){
+	public void InitWithAuthor(Dictionary<string, object> video){
 		Video = video;
 		if (videoTitle != null) {
 			videoTitle.text = String.IsNullOrEmpty (Convert.ToString (video ["title"])) 
@@ -60,8 +60,7 @@ public class EveryplayVideoButtonBehavior : MonoBehaviour {
 	}
 
 	string BuildTitle(Dictionary<string, object> video){
-		var date = "NA";
-		date = DateTime.Parse(video ["created_at"].ToString ()).ToString ("yyyy-MM-dd HH:mm:ss");
+		var date = DateTime.Parse(video ["created_at"].ToString ()).ToString ("yyyy-MM-dd HH:mm:ss");
 		// Result is the Prank metadata value, a space, then the date; an empty prank value leaves
 		// a leading space.
 		return String.Format ("{0} {1}", GetMetadata (video["metadata"], "Prank"), date);
@@ -73,20 +72,16 @@ public class EveryplayVideoButtonBehavior : MonoBehaviour {
 
 	string GetMetadata(object obj, string key){
 		var dict = obj as Dictionary<string, object>;
-		// Empty string when the metadata has no Prank entry.
-		return dict.ContainsKey("Prank") ? Convert.ToString(dict["Prank"]) : String.Empty;
+		// Empty string when the metadata has no entry for the key.
+		return dict.ContainsKey(key) ? Convert.ToString(dict[key]) : String.Empty;
 	}
 
 	string ReadableTime(string time){
-		double number = double.Parse(time);
-		TimeSpan interval = new TimeSpan();
-		interval = TimeSpan.FromMilliseconds( number );
+		TimeSpan interval = TimeSpan.FromMilliseconds(double.Parse(time));
 
 		// Duration is in milliseconds: 83250 gives "1:23:250". The minutes field wraps at 60, so
 		// hours are dropped.
-		var time2 = String.Format ("{0:D1}:{1:D2}:{2:D2}", interval.Minutes, interval.Seconds, interval.Milliseconds);
-
-		return String.Format("Time: {0}", time2);
+		return String.Format ("Time: {0:D1}:{1:D2}:{2:D2}", interval.Minutes, interval.Seconds, interval.Milliseconds);
 	}
 
 	void LoadTumbnailImage(string url){

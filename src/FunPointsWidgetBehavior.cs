@@ -77,7 +77,7 @@ public class FunPointsWidgetBehavior : MonoBehaviour
     {
         isDialogOpen = false;
         // Requires screenObject to hold an INavigationScreen; otherwise screen is null.
-        screen.NavigateToScene("GetSmiles");
+        screen.NavigateToScene(Scenes.GetSmiles);
     }
 
     public void CloseReminder()

@@ -21,7 +21,7 @@ public class GetSmileysBehavior : MonoBehaviour, INavigationScreen
     public Button btnPay5;
     public Button btnPay9;
 
-    private readonly String defaultBackScene = "Settings";
+    private readonly String defaultBackScene = Scenes.Settings;
 
     // Use this for initialization
     void Start()

@@ -41,7 +41,7 @@ public class RecordController : MonoSingleton<RecordController> {
         
         // The thumbnail width stays 360 and the height follows the screen aspect. At 1080x1920 the
         // ratio is 1.778, so the height is round(640) = 640.
-        var deviceScreenRatio = (float)Screen.height / (float)Screen.width;
+        var deviceScreenRatio = (float)Screen.height / Screen.width;
         thumbnailHeight = Mathf.RoundToInt(thumbnailWidth * deviceScreenRatio);
         myThumbnailTexture = new Texture2D(thumbnailWidth, thumbnailHeight, TextureFormat.RGBA32, false);
         myThumbnailTexture.wrapMode = TextureWrapMode.Clamp;
@@ -344,7 +344,7 @@ public class RecordController : MonoSingleton<RecordController> {
 
     bool ValidateRecordPermission()
     {
-        return StaticRepository.UserAge > StaticRepository.defaultAgeLimit ? true : false;
+        return StaticRepository.UserAge > StaticRepository.defaultAgeLimit;
     }
 
     void OnDestroy()

@@ -62,7 +62,7 @@ public class ResizeToFitScreenBehavior : MonoBehaviour {
 
 	void SetImageAspectRatio(float imgWidth, float imgHeight, bool crop = false){
 		float widthFactor = imgWidth / screenWidth;
-		float heightFactor = (float)img.sprite.texture.height / (float)screenHeight;
+		float heightFactor = (float)img.sprite.texture.height / screenHeight;
        
         
 

@@ -100,7 +100,7 @@ public static class SaveRepository
         {
             // The cast to bool? lets the loaded bool and the nullable default share one
             // conditional type.
-            return ES2.Exists(StaticVariables.SecondCameraEnabled) ? (bool?) ES2.Load<bool>(StaticVariables.SecondCameraEnabled) : StaticRepository.secondCameraEnabledDefaultValue;
+            return ES2.Exists(StaticVariables.SecondCameraEnabled) ? ES2.Load<bool>(StaticVariables.SecondCameraEnabled) : StaticRepository.secondCameraEnabledDefaultValue;
         }
         set
         {
@@ -114,7 +114,7 @@ public static class SaveRepository
     {
         get
         {
-            return ES2.Exists(StaticVariables.DisablePreviewReminder) ? (bool?)ES2.Load<bool>(StaticVariables.DisablePreviewReminder) : StaticRepository.disablePreviewReminderDefault;
+            return ES2.Exists(StaticVariables.DisablePreviewReminder) ? ES2.Load<bool>(StaticVariables.DisablePreviewReminder) : StaticRepository.disablePreviewReminderDefault;
         }
         set
         {
@@ -266,9 +266,9 @@ public static class SaveRepository
         return ES2.Exists(tag) ? ES2.Load<Texture2D>(tag) : null;
     }
 
-    public static void SavePrankImageSettings(string name, ImageSettings texture)
+    public static void SavePrankImageSettings(string name, ImageSettings settings)
     {
-        ES2.Save(texture, name + "_ImageSettings");
+        ES2.Save(settings, name + "_ImageSettings");
     }
 
     public static ImageSettings GetPrankImageSettings(string name)

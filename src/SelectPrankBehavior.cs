@@ -19,7 +19,7 @@ public class SelectPrankBehavior : MonoSingleton<SelectPrankBehavior>, INavigati
     public GameObject backButton;
     public GameObject settingsButton;
 
-    readonly String defaultBackScene = "Settings";
+    readonly String defaultBackScene = Scenes.Settings;
     private String confirmTopUp;
     private String declineTopup;
     private String[] buttons;

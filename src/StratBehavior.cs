@@ -30,7 +30,7 @@ public class StratBehavior : MonoBehaviour {
 			LocalisationService.Init ();
 			// Reloading Start re-reads every text in the new locale; the equality check above
 			// keeps the same choice from reloading again.
-			SceneManager.LoadScene ("Start");
+			SceneManager.LoadScene (Scenes.Start);
 		}
 	}
 

@@ -90,18 +90,17 @@ public class UFO : MonoBehaviour
         snapShotTex = MonoSingleton<WebCamUI>.Instance.TakeSnapshot32();
         MonoSingleton<WebCamUI>.Instance.ShowHudCamera(true);
 
-        Image img = snapShotImg;
         Sprite snapSprite = Sprite.Create(snapShotTex, new Rect(new Vector2(0, 0), new Vector2(snapShotTex.width, snapShotTex.height)), new Vector2(0.5f, 0.5f));
         r_snapShotImg.sprite = snapSprite;
-        img.sprite = snapSprite;
+        snapShotImg.sprite = snapSprite;
         snapShotImg.gameObject.SetActive(true);
 
         ResizeToFitScreenBehavior resize = snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
         resize.ResizeImage(false);
         
         r_snapShotImg.gameObject.SetActive(true);
-        ResizeToFitScreenBehavior resizeSnap2 = r_snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
-        resizeSnap2.ResizeImage(false);
+        ResizeToFitScreenBehavior recordedResize = r_snapShotImg.gameObject.GetComponent<ResizeToFitScreenBehavior>();
+        recordedResize.ResizeImage(false);
     }
 
     void SelectOverlaySprite(GameObject overlayGO)

@@ -6,7 +6,7 @@ using DG.Tweening;
 /// Debug panel showing Everyplay support, recording support and recording readiness in three text
 /// fields.
 /// </summary>
-public class EverplayTest : MonoBehaviour {
+public class EveryplayTest : MonoBehaviour {
 
 	public Text isSupported;
 	public Text recordingIsSupported;
