@@ -98,8 +98,6 @@ public static class SaveRepository
     {
         get
         {
-            // The cast to bool? lets the loaded bool and the nullable default share one
-            // conditional type.
             return ES2.Exists(StaticVariables.SecondCameraEnabled) ? ES2.Load<bool>(StaticVariables.SecondCameraEnabled) : StaticRepository.secondCameraEnabledDefaultValue;
         }
         set
